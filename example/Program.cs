@@ -19,7 +19,7 @@ public static class Host
     public static OptionInterface Load(string modDir)
     {
         string id = JsonDocument.Parse(File.ReadAllText(Path.Combine(modDir, "modinfo.json"))).RootElement.GetProperty("id").GetString();
-        ModManager.ActiveMods.Add(new ModManager.Mod { id = id, path = modDir });
+        ModManager.ActiveMods.Add(new ModManager.Mod { path = modDir });
         Chainloader.Start(Path.Combine(modDir, "plugins"));
         rainWorld.OnModsInit();
         return MachineConnector.GetRegisteredOI(id);
@@ -77,15 +77,20 @@ public static class Host
     {
         DialogBox box = new DialogBox();
         var conversation = new SSOracleBehavior.PebblesConversation((SSOracleBehavior)StoryOracle(Oracle.OracleID.SS).oracleBehavior, new SSOracleBehavior.ConversationBehavior(), id, box);
-        List<string> shown = new List<string>();
-        while (conversation.events.Count > 0)
+        return conversation.events.ToList().Select(next =>
         {
-            Conversation.DialogueEvent next = conversation.events[0];
-            conversation.Update();
-            if (conversation.events.Contains(next)) continue;
-            shown.Add(next is SSOracleBehavior.PebblesConversation.PauseAndWaitForStillEvent pause ? "(pause " + pause.pauseFrames + ")" : box.messages[^1]);
-        }
-        return shown;
+            while (conversation.events.Contains(next)) conversation.Update();
+            return next is SSOracleBehavior.PebblesConversation.PauseAndWaitForStillEvent pause ? "(pause " + pause.pauseFrames + ")" : box.messages[^1];
+        }).ToList();
+    }
+
+    /// <summary>The camera takes the spear on and draws it for two frames; returns sprite 0.</summary>
+    public static FSprite DrawSpear(Spear spear)
+    {
+        RoomCamera.SpriteLeaser sLeaser = new RoomCamera.SpriteLeaser(spear, camera);
+        sLeaser.Update(0.5f, camera, new Vector2(0f, 0f));
+        sLeaser.Update(0.5f, camera, new Vector2(0f, 0f));
+        return sLeaser.sprites[0];
     }
 
     /// <summary>Counts a lizard's spits over the animation steps.</summary>
@@ -125,54 +130,45 @@ public static class Program
         Console.WriteLine("Options:");
         Host.Options(oi).ForEach(o => Console.WriteLine($"  [{(o.box.value == "true" ? "x" : " ")}] {o.label.text} (hover: {o.box.description})"));
 
-        Console.WriteLine($"\nEvery Iterator: arena {roomName}");
+        Console.WriteLine($"Every Iterator, arena {roomName}:");
         Room arena = Host.Arena(roomName);
-        foreach (UpdatableAndDeletable obj in arena.updateList)
-        {
-            Console.WriteLine("  " + (obj is Oracle o ? $"{o.ID}: {o.oracleBehavior.GetType().Name} at {o.firstChunk.pos}, {o.abstractPhysicalObject.pos}" : obj.GetType().Name));
-        }
+        arena.updateList.ForEach(obj => Console.WriteLine("  " + (obj is Oracle o ? $"{o.ID} {o.oracleBehavior.GetType().Name}, {o.abstractPhysicalObject.pos}" : obj.GetType().Name)));
         foreach (Oracle oracle in arena.updateList.OfType<Oracle>())
         {
             LightSource light = oracle.MoonLight;
-            if (light != null) Console.WriteLine($"  {oracle.ID}'s light: {light.color}, alpha {light.alpha}, radius {light.rad}, in the room: {arena.updateList.Contains(light)}");
+            if (light != null) Console.WriteLine($"  {oracle.ID} light {light.color}, alpha {light.alpha}, radius {light.rad}, in room {arena.updateList.Contains(light)}");
             Console.WriteLine("  " + Describe(oracle));
         }
 
-        Console.WriteLine("\nSquidward Pebbles: Pebbles in his chamber\n  " + Describe(Host.StoryOracle(Oracle.OracleID.SS)));
+        Console.WriteLine("Squidward Pebbles, Pebbles' chamber:\n  " + Describe(Host.StoryOracle(Oracle.OracleID.SS)));
         foreach (Conversation.ID id in new[] { Conversation.ID.Pebbles_Yellow, Conversation.ID.Pebbles_White })
         {
             Console.WriteLine($"  {id}:\n    " + string.Join("\n    ", Host.Converse(id)));
         }
 
-        Console.WriteLine("\nMinecraft: spears, three frames");
+        Console.WriteLine("Minecraft, sprite 0 after two frames:");
         foreach (Spear spear in new[] { new Spear(), new ExplosiveSpear() })
         {
-            RoomCamera.SpriteLeaser sLeaser = new RoomCamera.SpriteLeaser(spear, Host.camera);
-            for (int frame = 1; frame <= 3; frame++)
-            {
-                sLeaser.Update(0.5f, Host.camera, new Vector2(0f, 0f));
-                FSprite sprite = sLeaser.sprites[0];
-                Console.WriteLine($"  {spear.GetType().Name} {frame}: {sprite.element.name}, {sprite.color}, scale {sprite.scale}");
-            }
+            FSprite sprite = Host.DrawSpear(spear);
+            Console.WriteLine($"  {spear.GetType().Name} {sprite.element.name}, {sprite.color}, scale {sprite.scale}");
         }
 
         PhysicalObject gourmand = (PhysicalObject)Host.Arena("SU_A41").updateList[0];
-        Console.WriteLine($"\nSuper Gourb: a Gourmand's stomach, at {gourmand.abstractPhysicalObject.pos}");
+        Console.WriteLine($"Super Gourb, from the stomach of a Gourmand at {gourmand.abstractPhysicalObject.pos}:");
         for (int i = 0; i < 6; i++)
         {
             AbstractPhysicalObject item = GourmandCombos.RandomStomachItem(gourmand);
-            Console.WriteLine($"  {(item is AbstractCreature c ? "creature " + c.creatureTemplate.type : "object " + item.type)} at {item.pos}, {item.ID}");
+            Console.WriteLine($"  {(item is AbstractCreature c ? "creature " + c.creatureTemplate.type : "object " + item.type)}, {item.pos}, {item.ID}");
         }
-
-        Console.WriteLine($"\nSuper Spitter, 20 steps: red-spit lizard {Host.Spits(true, 20)} spits, lizard without red-spit AI {Host.Spits(false, 20)}");
+        Console.WriteLine($"Super Spitter, spits in 20 steps: red-spit lizard {Host.Spits(true, 20)}, lizard without red-spit AI {Host.Spits(false, 20)}");
         return 0;
     }
 
     static string Describe(Oracle oracle)
     {
         var (g, s) = Host.DrawOracle(oracle);
-        return $"{oracle.ID}: body {s[g.HeadSprite].color}, eyes {s[g.EyeSprite(0)].color}, gown at 0.5 {Hsl(s[g.gownSprite].color)}, " +
-            $"phone (0, 2) {(s[g.PhoneSprite(0, 2)].isVisible ? "shown" : "hidden")}, halo (Moon's path hides it) {(s[g.haloSprite].isVisible ? "shown" : "hidden")}";
+        return $"{oracle.ID} body {s[g.HeadSprite].color}, eyes {s[g.EyeSprite(0)].color}, gown {Hsl(s[g.gownSprite].color)}, " +
+            $"phone {(s[g.PhoneSprite(0, 2)].isVisible ? "shown" : "hidden")}, halo {(s[g.haloSprite].isVisible ? "shown" : "hidden")}";
     }
 
     static string Hsl(Color c)

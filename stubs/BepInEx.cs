@@ -27,7 +27,7 @@ namespace BepInEx
                 {
                     if (type.GetCustomAttribute<BepInPlugin>() == null) continue;
                     object plugin = Activator.CreateInstance(type);
-                    type.GetMethod("OnEnable", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(plugin, null);
+                    type.GetMethod("OnEnable")?.Invoke(plugin, null);
                 }
             }
         }

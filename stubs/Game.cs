@@ -24,8 +24,6 @@ public class ExtEnum<T> where T : ExtEnum<T>
     }
 
     public override string ToString() => value;
-    public override bool Equals(object obj) => obj is T other && other.value == value;
-    public override int GetHashCode() => value.GetHashCode();
     public static bool operator ==(ExtEnum<T> a, ExtEnum<T> b) => a?.value == b?.value;
     public static bool operator !=(ExtEnum<T> a, ExtEnum<T> b) => a?.value != b?.value;
 }
@@ -42,7 +40,7 @@ public static class ModManager
 
     public class Mod
     {
-        public string id, path;
+        public string path;
     }
 }
 
@@ -50,7 +48,6 @@ public class RainWorld
 {
     public InGameTranslator inGameTranslator = new InGameTranslator();
 
-    /// <summary>The game's mod init, run once the plugins are enabled.</summary>
     public void OnModsInit()
     {
     }
@@ -58,7 +55,7 @@ public class RainWorld
 
 public class InGameTranslator
 {
-    /// <summary>The current language's lines by their English text.</summary>
+    // The current language's lines by their English text.
     public Dictionary<string, string> strings = new Dictionary<string, string>();
 
     public string Translate(string s) => strings.TryGetValue(s, out string t) ? t : s;
@@ -86,7 +83,7 @@ public struct EntityID
 
 public struct WorldCoordinate(int room, int x, int y, int abstractNode)
 {
-    public int room = room, x = x, y = y, abstractNode = abstractNode;
+    public int room = room, x = x, y = y;
 
     public override string ToString() => "room " + room + " tile (" + x + ", " + y + ")";
 }
@@ -255,7 +252,7 @@ public class Spear : PhysicalObject, IDrawable
     public void DrawSprites(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, float timeStacker, Vector2 camPos)
     {
         sLeaser.sprites[0].element = Futile.atlasManager.GetElementWithName("SmallSpear");
-        sLeaser.sprites[0].color = this is ExplosiveSpear ? new Color(0.9f, 0.2f, 0.1f) : new Color(0.5f, 0.5f, 0.5f);
+        sLeaser.sprites[0].color = new Color(0.5f, 0.5f, 0.5f);
     }
 }
 
@@ -267,7 +264,7 @@ public class Lizard : Creature
 {
     public LizardAI AI = new LizardAI();
 
-    /// <summary>One animation step: a lizard with red-spit AI spits once its delay has run out. Returns whether it spat.</summary>
+    /// <summary>Returns whether a lizard with red-spit AI spits in this step: once its delay has run out.</summary>
     public bool ActAnimation()
     {
         if (AI.redSpitAI == null) return false;

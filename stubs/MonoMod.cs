@@ -29,9 +29,7 @@ namespace MonoMod.RuntimeDetour.HookGen
         [ThreadStatic] static MethodBase passThrough;
 
         public static void Add(MethodBase method, Delegate hookDelegate) => Change(method, h => h.on.Add(hookDelegate));
-        public static void Remove(MethodBase method, Delegate hookDelegate) => Change(method, h => h.on.Remove(hookDelegate));
         public static void Modify(MethodBase method, Delegate callback) => Change(method, h => h.il.Add((ILContext.Manipulator)callback));
-        public static void Unmodify(MethodBase method, Delegate callback) => Change(method, h => h.il.Remove((ILContext.Manipulator)callback));
 
         static void Change(MethodBase method, Action<Hooks> change)
         {
@@ -208,29 +206,22 @@ namespace MonoMod.Cil
     /// <summary>Short and long forms match alike.</summary>
     public static class ILPatternMatchingExt
     {
-        public static bool MatchLdarg(this Instruction instr, int value) => instr.OpCode.Code switch
-        {
-            Code.Ldarg_0 => value == 0,
-            Code.Ldarg_1 => value == 1,
-            Code.Ldarg_2 => value == 2,
-            Code.Ldarg_3 => value == 3,
-            Code.Ldarg_S or Code.Ldarg => instr.Operand is IConvertible n && n.ToInt32(null) == value,
-            _ => false
-        };
-
-        public static bool MatchCall(this Instruction instr, MethodBase method) => instr.OpCode.Code == Code.Call && Equals(instr.Operand, method);
-        public static bool MatchCallvirt(this Instruction instr, MethodBase method) => instr.OpCode.Code == Code.Callvirt && Equals(instr.Operand, method);
-        public static bool MatchLdfld(this Instruction instr, FieldInfo field) => instr.OpCode.Code == Code.Ldfld && Equals(instr.Operand, field);
-        public static bool MatchIsinst(this Instruction instr, Type type) => instr.OpCode.Code == Code.Isinst && Equals(instr.Operand, type);
+        public static bool MatchLdarg(this Instruction instr, int value) => value < 4 && instr.OpCode.Code == Code.Ldarg_0 + value
+            || instr.OpCode.Code is Code.Ldarg_S or Code.Ldarg && instr.Operand is IConvertible n && n.ToInt32(null) == value;
+        public static bool MatchCall(this Instruction instr, MethodBase method) => Is(instr, Code.Call, method);
+        public static bool MatchCallvirt(this Instruction instr, MethodBase method) => Is(instr, Code.Callvirt, method);
+        public static bool MatchLdfld(this Instruction instr, FieldInfo field) => Is(instr, Code.Ldfld, field);
+        public static bool MatchIsinst(this Instruction instr, Type type) => Is(instr, Code.Isinst, type);
         public static bool MatchBr(this Instruction instr, out ILLabel label) => Branch(instr, Code.Br, Code.Br_S, out label);
         public static bool MatchBrtrue(this Instruction instr, out ILLabel label) => Branch(instr, Code.Brtrue, Code.Brtrue_S, out label);
         public static bool MatchBrfalse(this Instruction instr, out ILLabel label) => Branch(instr, Code.Brfalse, Code.Brfalse_S, out label);
 
+        static bool Is(Instruction instr, Code code, object operand) => instr.OpCode.Code == code && Equals(instr.Operand, operand);
+
         static bool Branch(Instruction instr, Code code, Code shortCode, out ILLabel label)
         {
-            bool match = instr.OpCode.Code == code || instr.OpCode.Code == shortCode;
-            label = match ? new ILLabel(instr.Operand) : null;
-            return match;
+            label = instr.OpCode.Code == code || instr.OpCode.Code == shortCode ? new ILLabel(instr.Operand) : null;
+            return label != null;
         }
     }
 }

@@ -90,9 +90,8 @@ public class SSOracleBehavior(Oracle oracle) : OracleBehavior(oracle)
         {
             if (id == ID.Pebbles_Yellow)
             {
-                events.Add(new TextEvent(this, 0, "[Pebbles_Yellow, the game's first line]", 0));
+                events.Add(new TextEvent(this, 0, "[Pebbles_Yellow, the game's line]", 0));
                 events.Add(new PauseAndWaitForStillEvent(this, convBehav, 20));
-                events.Add(new TextEvent(this, 0, "[Pebbles_Yellow, the game's second line]", 0));
             }
             else if (id == ID.Pebbles_White)
             {
@@ -162,9 +161,8 @@ public class GraphicsModule(PhysicalObject owner)
 }
 
 /// <summary>
-/// The oracle's sprites: body chunks, neck, head, chin, eyes, three phone sprites and two hand sprites (the second
-/// a sleeve mesh of seven 4-vertex segments) a side, feet, halo and gown. Parts of DrawSprites and Update read the
-/// behaviour as SSOracleBehavior, so any other behaviour fails there.
+/// The oracle's sprites (a hand's second is a sleeve mesh of seven 4-vertex segments). Parts of DrawSprites and
+/// Update read the behaviour as SSOracleBehavior, so any other fails there.
 /// </summary>
 public class OracleGraphics : GraphicsModule, IDrawable
 {

@@ -26,7 +26,6 @@ public class Configurable<T>
 
 public class ConfigurableInfo(string description, object acceptable = null, string autoTab = "", params object[] tags)
 {
-    public string description = description;
 }
 
 namespace Menu.Remix

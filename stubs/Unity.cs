@@ -29,7 +29,6 @@ namespace UnityEngine
         static readonly System.Random rng = new System.Random();
 
         public static float value => (float)rng.NextDouble();
-        /// <summary>The upper bound is excluded, as in Unity's integer overload.</summary>
         public static int Range(int min, int max) => rng.Next(min, max);
     }
 

@@ -2,163 +2,103 @@ using System.Diagnostics;
 using Menu.Remix;
 using MoreSlugcats;
 using RWCustom;
-using UnityEngine;
 using Xunit;
 
 // Hooks and options are process-wide: the mod is loaded once and the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>One test a job, through the mod's start as the example's host loads it, then the branches they rest on.</summary>
+/// <summary>
+/// One test a job, run as a user runs the example (the host's part), then the branches the jobs rest on; what its
+/// output does not show goes through the example's host in this process.
+/// </summary>
 public class Jobs
 {
     static readonly string modDir = Path.Combine(Root(AppContext.BaseDirectory), "mod");
     static readonly OptionInterface options = Host.Load(modDir);
+    static readonly string allOn = Example("Every Iterator", "Minecraft", "Squidward Pebbles", "Super Gourb", "Super Spitter"), allOff = Example();
 
     static string Root(string dir) => File.Exists(Path.Combine(dir, "mod", "modinfo.json")) ? dir : Root(Path.GetDirectoryName(dir));
 
-    /// <summary>Ticks the named modules and unticks the others.</summary>
-    static void Only(params string[] names)
+    /// <summary>The example's output and exit code, for the mod in modDir unless --mod says otherwise.</summary>
+    static string Example(params string[] args)
     {
-        foreach (var (label, box) in Host.Options(options)) box.value = names.Contains(label.text) ? "true" : "false";
-    }
-
-    static void Near(Color want, Color got) => Assert.Equal($"{want}", $"{got}");
-
-    static (int, string) Example(string dir)
-    {
-        using Process run = Process.Start(new ProcessStartInfo("dotnet", [Path.Combine(AppContext.BaseDirectory, "example.dll"), "--mod", dir]) { RedirectStandardOutput = true });
+        using Process run = Process.Start(new ProcessStartInfo("dotnet", [Path.Combine(AppContext.BaseDirectory, "example.dll"), "--mod", modDir, .. args]) { RedirectStandardOutput = true });
         string output = run.StandardOutput.ReadToEnd();
         run.WaitForExit();
-        return (run.ExitCode, output);
+        return output + "exit " + run.ExitCode;
     }
 
+    static void Only(params string[] names) => Host.Options(options).ForEach(o => o.box.value = names.Contains(o.label.text) ? "true" : "false");
+
     [Fact]
-    public void Load_RegistersOptionsUnderTheModsId_AndInstallsTheModulesOnce()
+    public void Load_RegistersOptionsUnderTheModsId_InstallsTheModulesOnce_AndFailsNamingAMissingImage()
     {
         Assert.Same(options, MachineConnector.GetRegisteredOI("modrequestsvol1"));
         Assert.Equal(["EveryIterator", "Minecraft", "SquidPebbles", "SuperGourb", "SuperSpitter"], Host.Options(options).Select(o => o.box.cfgEntry.key));
         Host.rainWorld.OnModsInit();
         Only("Every Iterator");
         Assert.Equal(5, Host.Arena("total_ai").updateList.OfType<Oracle>().Count());
-    }
 
-    [Fact]
-    public void Example_ListsFiveOptionsOff_AndFailsNamingAMissingImage()
-    {
-        Assert.Equal(5, Example(modDir).Item2.Split("  [ ] ").Length - 1);
         string broken = Directory.CreateTempSubdirectory().FullName;
         foreach (string file in new[] { "modinfo.json", "mvr_stonesword.png", "plugins/ModRequestsVol1.dll" })
         {
             Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(broken, file)));
             File.Copy(Path.Combine(modDir, file), Path.Combine(broken, file));
         }
-        var (code, output) = Example(broken);
-        Assert.Equal(1, code);
-        Assert.Contains("mvr_netheritesword.png", output);
+        Assert.EndsWith("Couldn't load image mvr_netheritesword.png from the mod folders\nexit 1", Example("--mod", broken));
     }
 
     [Fact]
-    public void Options_TickingABoxTurnsThatModuleOnAndNoOther()
+    public void Options_AllStartOff_AndTickingOneTurnsOnlyThatModuleOn()
     {
-        Only();
-        Assert.True(Host.Tick(options, "Super Spitter", true));
-        Assert.Equal(["false", "false", "false", "false", "true"], Host.Options(options).Select(o => o.box.value));
-        Assert.Equal("Turns Spitting Lizards into machine guns", Host.Options(options)[4].box.description);
-        Assert.False(Host.Tick(options, "Nothing", true));
+        Assert.Equal(5, allOff.Split("  [ ] ").Length - 1);
+        string output = Example("Super Spitter", "Nothing");
+        Assert.StartsWith("No option is labelled 'Nothing'.\nOptions:\n  [ ] Every Iterator", output);
+        Assert.Equal(4, output.Split("  [ ] ").Length - 1);
+        Assert.Contains("  [x] Super Spitter (hover: Turns Spitting Lizards into machine guns)", output);
     }
 
     [Fact]
-    public void EveryIterator_SpawnsFiveOraclesApart_ThatDrawInTheirColours()
+    public void EveryIterator_SpawnsFiveOraclesApartAfterThePlayer_ThatDrawInTheirColours()
     {
+        Assert.Contains("total_ai:\n  Player\n  LightSource\n  SS TotalOracleBehavior, room 1 tile (12, 17)\n  DM TotalOracleBehavior, room 1 tile (18, 17)\n" +
+            "  ST TotalOracleBehavior, room 1 tile (24, 17)\n  NSH TotalOracleBehavior, room 1 tile (30, 17)\n  SRS TotalOracleBehavior, room 1 tile (36, 17)\n", allOn);
+        Assert.Contains("DM light RGBA(0.000, 0.000, 1.000, 1.000), alpha 0.8, radius 200, in room True", allOn);
+        Assert.Contains("NSH body RGBA(0.435, 0.969, 0.224, 1.000), eyes RGBA(0.020, 0.000, 0.000, 1.000), gown HSL(0.8, 0.9, 0.6), phone hidden", allOn);
+        Assert.Contains("SRS body RGBA(0.980, 1.000, 0.584, 1.000), eyes RGBA(0.020, 0.000, 0.000, 1.000), gown HSL(0.825, 0.525, 0.809), phone shown", allOn);
+    }
+
+    [Fact]
+    public void EveryIterator_LeavesOtherRoomsToTheGame_AndOnlyThePatchesKeepItsOraclesDrawable()
+    {
+        Assert.Contains("arena_a:\n  Player\nSquidward", Example("Every Iterator", "--room", "arena_a"));
         Only("Every Iterator");
-        Room room = Host.Arena("Total_AI");
-        List<Oracle> oracles = room.updateList.OfType<Oracle>().ToList();
-        Assert.IsType<Player>(room.updateList[0]);
-        Assert.Equal(["SS", "DM", "ST", "NSH", "SRS"], oracles.Select(o => o.ID.value));
-        Assert.All(oracles, o => Assert.Equal("TotalOracleBehavior", o.oracleBehavior.GetType().Name));
-        Assert.Equal(5, oracles.Select(o => o.abstractPhysicalObject.pos.x).Distinct().Count());
-        Assert.DoesNotContain(oracles, o => o.abstractPhysicalObject.pos.x == 15);
-        LightSource light = oracles[1].MoonLight;
-        Assert.Equal((true, $"{new Color(0f, 0f, 1f)}", 0.8f, 200f), (room.updateList.Contains(light), $"{light.color}", light.alpha, light.rad));
-
-        var drawn = oracles.Select(Host.DrawOracle).ToList();
-        var (g, s) = drawn[3];
-        Near(new Color(0.435f, 0.969f, 0.224f), s[g.FootSprite(1, 1)].color);
-        Near(new Color(0.02f, 0f, 0f), s[g.EyeSprite(1)].color);
-        Near(Custom.HSL2RGB(0.8f, 0.9f, 0.6f), s[g.gownSprite].color);
-        Near(g.gown.Color(0.4f), ((TriangleMesh)s[g.HandSprite(0, 1)]).verticeColors[24]);
-        Assert.False(s[g.PhoneSprite(1, 2)].isVisible);
-        (g, s) = drawn[4];
-        Near(new Color(0.98f, 1f, 0.584f), s[g.neckSprite].color);
-        Near(Custom.HSL2RGB(0.825f, 0.525f, 0.809f), s[g.gownSprite].color);
-        Assert.True(s[g.PhoneSprite(1, 2)].isVisible);
-    }
-
-    [Fact]
-    public void EveryIterator_LeavesOtherRoomsAndTheModuleOffToTheGame()
-    {
-        Only("Every Iterator");
-        Assert.Empty(Host.Arena("arena_a").updateList.OfType<Oracle>());
         Assert.IsType<SSOracleBehavior>(Host.StoryOracle(Oracle.OracleID.SS).oracleBehavior);
-        Only();
-        Assert.Empty(Host.Arena("total_ai").updateList.OfType<Oracle>());
+        List<Oracle> oracles = Host.Arena("total_ai").updateList.OfType<Oracle>().ToList();
+        var (g, s) = Host.DrawOracle(oracles[3]);
+        Assert.Equal($"{g.gown.Color(0.4f)}", $"{((TriangleMesh)s[g.HandSprite(0, 1)]).verticeColors[24]}");
+        oracles[0].oracleBehavior = new OracleBehavior(oracles[0]);
+        Assert.Throws<NullReferenceException>(() => Host.DrawOracle(oracles[0]));
     }
 
     [Fact]
-    public void EveryIterator_WithoutTotalOracleBehaviorThePatchesLetTheHostsPebblesCodeFail()
+    public void SquidPebbles_RestylesBothPebbles_AndReplacesPebblesYellowAlone()
     {
-        Only("Every Iterator");
-        Oracle pebbles = Host.Arena("total_ai").updateList.OfType<Oracle>().First();
-        pebbles.oracleBehavior = new OracleBehavior(pebbles);
-        Assert.Throws<NullReferenceException>(() => Host.DrawOracle(pebbles));
-    }
-
-    [Fact]
-    public void SquidPebbles_RestylesBothPebbles_AndReplacesPebblesYellow()
-    {
+        Assert.Contains("chamber:\n  SS body RGBA(0.675, 0.824, 0.773, 1.000), eyes RGBA(0.020, 0.000, 0.000, 1.000), gown HSL(0.065, 0.7, 0.4), phone shown, halo hidden", allOn);
+        Assert.Contains("ST body RGBA(0.675, 0.824, 0.773, 1.000), eyes RGBA(0.020, 0.000, 0.000, 1.000), gown HSL(0.065, 0.7, 0.4), phone shown, halo shown", allOn);
+        Assert.Contains("Pebbles_Yellow:\n    ...Spongebob, is this reaching you?\n    (pause 4)\n    A little fry cook", allOn);
+        Assert.Contains("Krabs.\n    (pause 10)\n    So your best bet", allOn);
+        Assert.Contains("Pebbles_White:\n    [Pebbles_White, the game's line]", allOn);
         Only("Squidward Pebbles");
-        foreach (Oracle.OracleID id in new[] { Oracle.OracleID.SS, MoreSlugcatsEnums.OracleID.ST })
-        {
-            var (g, s) = Host.DrawOracle(Host.StoryOracle(id));
-            Near(new Color(0.675f, 0.824f, 0.773f), s[g.HeadSprite].color);
-            Near(new Color(0.02f, 0f, 0f), s[g.EyeSprite(0)].color);
-            Near(Custom.HSL2RGB(0.065f, 0.7f, 0.4f), s[g.gownSprite].color);
-            Near(Custom.HSL2RGB(0.02f, 0.6f, 0.4f), g.gown.Color(1f));
-            Assert.Equal(id == Oracle.OracleID.SS, !s[g.haloSprite].isVisible);
-        }
+        Assert.Equal($"{Custom.HSL2RGB(0.02f, 0.6f, 0.4f)}", $"{new OracleGraphics(Host.StoryOracle(Oracle.OracleID.SS)).gown.Color(1f)}");
         Host.rainWorld.inGameTranslator.strings["...Spongebob, is this reaching you?"] = "...Bob?";
-        List<string> lines = Host.Converse(Conversation.ID.Pebbles_Yellow);
-        Host.rainWorld.inGameTranslator.strings.Clear();
-        Assert.Equal((8, "...Bob?", "(pause 4)", "(pause 10)"), (lines.Count, lines[0], lines[1], lines[6]));
-        Assert.StartsWith("So your best bet", lines[7]);
-    }
-
-    [Fact]
-    public void SquidPebbles_KeepsOtherConversations_AndTheGamesPebblesWhenOff()
-    {
-        Only("Squidward Pebbles");
-        Assert.Equal(["[Pebbles_White, the game's line]"], Host.Converse(Conversation.ID.Pebbles_White));
-        Only();
-        var (g, s) = Host.DrawOracle(Host.StoryOracle(Oracle.OracleID.SS));
-        Near(new Color(0.9f, 0.85f, 0.8f), s[g.HeadSprite].color);
-        Near(Custom.HSL2RGB(0.575f, 0.5f, 0.5f), s[g.gownSprite].color);
-        Assert.True(s[g.haloSprite].isVisible);
-        Assert.Equal(3, Host.Converse(Conversation.ID.Pebbles_Yellow).Count);
+        Assert.Equal("...Bob?", Host.Converse(Conversation.ID.Pebbles_Yellow)[0]);
     }
 
     [Fact]
     public void Minecraft_DrawsEachSpearsSwordEveryFrame()
     {
-        Only("Minecraft");
-        foreach (var (spear, element) in new (Spear, string)[] { (new Spear(), "mvr_stonesword"), (new ExplosiveSpear(), "mvr_netheritesword") })
-        {
-            RoomCamera.SpriteLeaser sLeaser = new RoomCamera.SpriteLeaser(spear, Host.camera);
-            for (int frame = 0; frame < 3; frame++)
-            {
-                sLeaser.Update(0.5f, Host.camera, new Vector2(0f, 0f));
-                Assert.Equal((element, $"{new Color(1f, 1f, 1f)}", 0.4f), (sLeaser.sprites[0].element.name, $"{sLeaser.sprites[0].color}", sLeaser.sprites[0].scale));
-            }
-        }
+        Assert.Contains("Spear mvr_stonesword, RGBA(1.000, 1.000, 1.000, 1.000), scale 0.4\n  ExplosiveSpear mvr_netheritesword, RGBA(1.000, 1.000, 1.000, 1.000), scale 0.4", allOn);
     }
 
     [Fact]
@@ -178,18 +118,17 @@ public class Jobs
     [Fact]
     public void SuperSpitter_RedSpitLizardsSpitEveryStep_OthersNever()
     {
-        Only("Super Spitter");
-        Assert.Equal((20, 0), (Host.Spits(true, 20), Host.Spits(false, 20)));
+        Assert.Contains("red-spit lizard 20, lizard without red-spit AI 0", allOn);
     }
 
     [Fact]
-    public void ModulesOff_KeepTheGamesSpear_StomachPick_AndSpitDelay()
+    public void ModulesOff_LeaveTheGamesOracles_Pebbles_Spears_StomachAndSpitters()
     {
-        Only();
-        RoomCamera.SpriteLeaser sLeaser = new RoomCamera.SpriteLeaser(new ExplosiveSpear(), Host.camera);
-        sLeaser.Update(0.5f, Host.camera, new Vector2(0f, 0f));
-        Assert.Equal(("SmallSpear", 1f), (sLeaser.sprites[0].element.name, sLeaser.sprites[0].scale));
-        Assert.Equal("Rock", GourmandCombos.RandomStomachItem((PhysicalObject)Host.Arena("SU_A41").updateList[0]).type.value);
-        Assert.Equal(2, Host.Spits(true, 20));
+        Assert.Contains("total_ai:\n  Player\nSquidward", allOff);
+        Assert.Contains("SS body RGBA(0.900, 0.850, 0.800, 1.000), eyes RGBA(0.000, 0.000, 0.000, 1.000), gown HSL(0.575, 0.5, 0.5), phone shown, halo shown", allOff);
+        Assert.Contains("Pebbles_Yellow:\n    [Pebbles_Yellow, the game's line]\n    (pause 20)\n", allOff);
+        Assert.Contains("Spear SmallSpear, RGBA(0.500, 0.500, 0.500, 1.000), scale 1\n  ExplosiveSpear SmallSpear", allOff);
+        Assert.DoesNotContain("creature", allOff);
+        Assert.Contains("red-spit lizard 2,", allOff);
     }
 }
