@@ -19,29 +19,18 @@ public static class Host
     public static OptionInterface Load(string modDir)
     {
         string id = JsonDocument.Parse(File.ReadAllText(Path.Combine(modDir, "modinfo.json"))).RootElement.GetProperty("id").GetString();
-        ModManager.ActiveMods.Add(new ModManager.Mod { path = modDir });
+        ModManager.ActiveMods.Add(modDir);
         Chainloader.Start(Path.Combine(modDir, "plugins"));
         rainWorld.OnModsInit();
         return MachineConnector.GetRegisteredOI(id);
     }
 
-    /// <summary>Opens the options screen: each label with the box beside it.</summary>
     public static List<(OpLabel label, OpCheckBox box)> Options(OptionInterface oi)
     {
         oi.Initialize();
-        List<UIelement> items = oi.Tabs[0].items;
-        return items.OfType<OpLabel>().Select(l => (l, items.OfType<OpCheckBox>().First(b => b.pos.y == l.pos.y))).ToList();
+        return oi.Tabs[0].items.OfType<OpLabel>().Zip(oi.Tabs[0].items.OfType<OpCheckBox>()).ToList();
     }
 
-    /// <summary>Ticks or unticks the box labelled name; false when there is none.</summary>
-    public static bool Tick(OptionInterface oi, string name, bool on)
-    {
-        OpCheckBox box = Options(oi).FirstOrDefault(o => o.label.text.Equals(name, StringComparison.OrdinalIgnoreCase)).box;
-        if (box != null) box.value = on ? "true" : "false";
-        return box != null;
-    }
-
-    /// <summary>An arena session in the named room, its player at den 0.</summary>
     public static Room Arena(string roomName)
     {
         Room room = new Room(game, new AbstractRoom(roomName, ++rooms));
@@ -49,7 +38,6 @@ public static class Host
         return room;
     }
 
-    /// <summary>The game's oracle in its story room, with the given ID.</summary>
     public static Oracle StoryOracle(Oracle.OracleID id)
     {
         Room room = new Room(game, new AbstractRoom(id + "_AI", ++rooms));
@@ -72,38 +60,6 @@ public static class Host
         return (graphics, sLeaser.sprites);
     }
 
-    /// <summary>Pebbles holds the conversation to its end; returns what reached the dialog box, and the pauses, in order.</summary>
-    public static List<string> Converse(Conversation.ID id)
-    {
-        DialogBox box = new DialogBox();
-        var conversation = new SSOracleBehavior.PebblesConversation((SSOracleBehavior)StoryOracle(Oracle.OracleID.SS).oracleBehavior, new SSOracleBehavior.ConversationBehavior(), id, box);
-        return conversation.events.ToList().Select(next =>
-        {
-            while (conversation.events.Contains(next)) conversation.Update();
-            return next is SSOracleBehavior.PebblesConversation.PauseAndWaitForStillEvent pause ? "(pause " + pause.pauseFrames + ")" : box.messages[^1];
-        }).ToList();
-    }
-
-    /// <summary>The camera takes the spear on and draws it for two frames; returns sprite 0.</summary>
-    public static FSprite DrawSpear(Spear spear)
-    {
-        RoomCamera.SpriteLeaser sLeaser = new RoomCamera.SpriteLeaser(spear, camera);
-        sLeaser.Update(0.5f, camera, new Vector2(0f, 0f));
-        sLeaser.Update(0.5f, camera, new Vector2(0f, 0f));
-        return sLeaser.sprites[0];
-    }
-
-    /// <summary>Counts a lizard's spits over the animation steps.</summary>
-    public static int Spits(bool redSpit, int steps)
-    {
-        Lizard lizard = new Lizard();
-        lizard.AI.redSpitAI = redSpit ? new LizardAI.LizardSpitTracker() : null;
-        return Enumerable.Range(0, steps).Count(_ => lizard.ActAnimation());
-    }
-}
-
-public static class Program
-{
     /// <summary>Arguments: the labels of the modules to tick, --room NAME (total_ai) and --mod DIR (mod).</summary>
     public static int Main(string[] args)
     {
@@ -119,19 +75,24 @@ public static class Program
         OptionInterface oi;
         try
         {
-            oi = Host.Load(modDir);
+            oi = Load(modDir);
         }
         catch (Exception e)
         {
             Console.WriteLine("The mod failed to load: " + e.Message);
             return 1;
         }
-        tick.Where(name => !Host.Tick(oi, name, true)).ToList().ForEach(name => Console.WriteLine($"No option is labelled '{name}'."));
+        foreach (string name in tick)
+        {
+            OpCheckBox box = Options(oi).FirstOrDefault(o => o.label.text.Equals(name, StringComparison.OrdinalIgnoreCase)).box;
+            if (box == null) Console.WriteLine($"No option is labelled '{name}'.");
+            else box.value = "true";
+        }
         Console.WriteLine("Options:");
-        Host.Options(oi).ForEach(o => Console.WriteLine($"  [{(o.box.value == "true" ? "x" : " ")}] {o.label.text} (hover: {o.box.description})"));
+        Options(oi).ForEach(o => Console.WriteLine($"  [{(o.box.value == "true" ? "x" : " ")}] {o.label.text} (hover: {o.box.description})"));
 
         Console.WriteLine($"Every Iterator, arena {roomName}:");
-        Room arena = Host.Arena(roomName);
+        Room arena = Arena(roomName);
         arena.updateList.ForEach(obj => Console.WriteLine("  " + (obj is Oracle o ? $"{o.ID} {o.oracleBehavior.GetType().Name}, {o.abstractPhysicalObject.pos}" : obj.GetType().Name)));
         foreach (Oracle oracle in arena.updateList.OfType<Oracle>())
         {
@@ -140,33 +101,51 @@ public static class Program
             Console.WriteLine("  " + Describe(oracle));
         }
 
-        Console.WriteLine("Squidward Pebbles, Pebbles' chamber:\n  " + Describe(Host.StoryOracle(Oracle.OracleID.SS)));
+        Console.WriteLine("Squidward Pebbles, Pebbles' chamber:\n  " + Describe(StoryOracle(Oracle.OracleID.SS)));
         foreach (Conversation.ID id in new[] { Conversation.ID.Pebbles_Yellow, Conversation.ID.Pebbles_White })
         {
-            Console.WriteLine($"  {id}:\n    " + string.Join("\n    ", Host.Converse(id)));
+            // Pebbles holds the conversation to its end; what reaches the dialog box is shown, with the pauses, in order.
+            DialogBox box = new DialogBox();
+            var conversation = new SSOracleBehavior.PebblesConversation((SSOracleBehavior)StoryOracle(Oracle.OracleID.SS).oracleBehavior, new SSOracleBehavior.ConversationBehavior(), id, box);
+            Console.WriteLine($"  {id}:");
+            foreach (Conversation.DialogueEvent next in conversation.events.ToList())
+            {
+                while (conversation.events.Contains(next)) conversation.Update();
+                Console.WriteLine("    " + (next is SSOracleBehavior.PebblesConversation.PauseAndWaitForStillEvent pause ? "(pause " + pause.pauseFrames + ")" : box.messages[^1]));
+            }
         }
 
         Console.WriteLine("Minecraft, sprite 0 after two frames:");
         foreach (Spear spear in new[] { new Spear(), new ExplosiveSpear() })
         {
-            FSprite sprite = Host.DrawSpear(spear);
+            RoomCamera.SpriteLeaser sLeaser = new RoomCamera.SpriteLeaser(spear, camera);
+            sLeaser.Update(0.5f, camera, new Vector2(0f, 0f));
+            sLeaser.Update(0.5f, camera, new Vector2(0f, 0f));
+            FSprite sprite = sLeaser.sprites[0];
             Console.WriteLine($"  {spear.GetType().Name} {sprite.element.name}, {sprite.color}, scale {sprite.scale}");
         }
 
-        PhysicalObject gourmand = (PhysicalObject)Host.Arena("SU_A41").updateList[0];
+        PhysicalObject gourmand = (PhysicalObject)Arena("SU_A41").updateList[0];
         Console.WriteLine($"Super Gourb, from the stomach of a Gourmand at {gourmand.abstractPhysicalObject.pos}:");
         for (int i = 0; i < 6; i++)
         {
             AbstractPhysicalObject item = GourmandCombos.RandomStomachItem(gourmand);
             Console.WriteLine($"  {(item is AbstractCreature c ? "creature " + c.creatureTemplate.type : "object " + item.type)}, {item.pos}, {item.ID}");
         }
-        Console.WriteLine($"Super Spitter, spits in 20 steps: red-spit lizard {Host.Spits(true, 20)}, lizard without red-spit AI {Host.Spits(false, 20)}");
+        Console.WriteLine($"Super Spitter, spits in 20 steps: red-spit lizard {Spits(true)}, lizard without red-spit AI {Spits(false)}");
         return 0;
+    }
+
+    static int Spits(bool redSpit)
+    {
+        Lizard lizard = new Lizard();
+        lizard.AI.redSpitAI = redSpit ? new LizardAI.LizardSpitTracker() : null;
+        return Enumerable.Range(0, 20).Count(_ => lizard.ActAnimation());
     }
 
     static string Describe(Oracle oracle)
     {
-        var (g, s) = Host.DrawOracle(oracle);
+        var (g, s) = DrawOracle(oracle);
         return $"{oracle.ID} body {s[g.HeadSprite].color}, eyes {s[g.EyeSprite(0)].color}, gown {Hsl(s[g.gownSprite].color)}, " +
             $"phone {(s[g.PhoneSprite(0, 2)].isVisible ? "shown" : "hidden")}, halo {(s[g.haloSprite].isVisible ? "shown" : "hidden")}";
     }

@@ -20,7 +20,7 @@ namespace ModRequestsVol1.Scripts
                 var module = Plugin.modules[i];
                 float y = 550f - 40f * i;
                 tab.AddItems(new OpCheckBox(module.enabled, new Vector2(20f, y)) { description = module.description },
-                    new OpLabel(new Vector2(60f, y), new Vector2(300f, 24f), module.name) { description = module.description });
+                    new OpLabel(new Vector2(60f, y), new Vector2(300f, 24f), module.name));
             }
         }
     }

@@ -16,7 +16,6 @@ namespace ModRequestsVol1
         /// <summary>The id in mod/modinfo.json, under which Remix finds the options.</summary>
         public const string ID = "modrequestsvol1";
 
-        /// <summary>The modules, kept for the options screen.</summary>
         internal static List<Module> modules = new List<Module>();
 
         public void OnEnable()

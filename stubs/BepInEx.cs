@@ -9,7 +9,6 @@ namespace BepInEx
     [AttributeUsage(AttributeTargets.Class)]
     public class BepInPlugin(string GUID, string Name, string Version) : Attribute
     {
-        public string GUID = GUID, Name = Name, Version = Version;
     }
 
     public class BaseUnityPlugin : MonoBehaviour

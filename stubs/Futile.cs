@@ -24,7 +24,7 @@ public class FAtlasManager
     /// <summary>Reads imagePath + ".png" from the first active mod folder that holds it; the element takes the path as its name.</summary>
     public void LoadImage(string imagePath)
     {
-        string file = ModManager.ActiveMods.Select(m => Path.Combine(m.path, imagePath + ".png")).FirstOrDefault(File.Exists);
+        string file = ModManager.ActiveMods.Select(mod => Path.Combine(mod, imagePath + ".png")).FirstOrDefault(File.Exists);
         if (file == null) throw new FileNotFoundException("Couldn't load image " + imagePath + ".png from the mod folders", imagePath + ".png");
         File.ReadAllBytes(file);
         elements[imagePath] = new FAtlasElement { name = imagePath };
@@ -34,7 +34,7 @@ public class FAtlasManager
 public class FNode
 {
     public bool isVisible = true;
-    public float x, alpha = 1f, scaleX = 1f;
+    public float alpha = 1f, scaleX = 1f;
     public float scaleY { get; set; } = 1f;
     public float scale { get => scaleX; set => scaleX = scaleY = value; }
 }

@@ -1,5 +1,4 @@
-// Stand-in for the game's own assembly (with More Slugcats): extensible enums, the game and its rooms, objects,
-// creatures, arena sessions, spears, lizards and Gourmand's stomach. Only what the mod and its jobs touch.
+// Stand-in for the game's own assembly (with More Slugcats) but its oracles: only what the mod and its jobs touch.
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -36,12 +35,7 @@ public class ExtEnumType
 
 public static class ModManager
 {
-    public static List<Mod> ActiveMods = new List<Mod>();
-
-    public class Mod
-    {
-        public string path;
-    }
+    public static List<string> ActiveMods = new List<string>();
 }
 
 public class RainWorld
@@ -53,12 +47,10 @@ public class RainWorld
     }
 }
 
+// The language here is English, which needs no translation.
 public class InGameTranslator
 {
-    // The current language's lines by their English text.
-    public Dictionary<string, string> strings = new Dictionary<string, string>();
-
-    public string Translate(string s) => strings.TryGetValue(s, out string t) ? t : s;
+    public string Translate(string s) => s;
 }
 
 public class RainWorldGame(RainWorld rainWorld)
@@ -67,18 +59,11 @@ public class RainWorldGame(RainWorld rainWorld)
     public World world = new World();
     int lastID;
 
-    public EntityID GetNewID() => new EntityID { number = ++lastID };
+    public int GetNewID() => ++lastID;
 }
 
 public class World
 {
-}
-
-public struct EntityID
-{
-    public int number;
-
-    public override string ToString() => "ID." + number;
 }
 
 public struct WorldCoordinate(int room, int x, int y, int abstractNode)
@@ -117,12 +102,12 @@ public class UpdatableAndDeletable
     public Room room;
 }
 
-public class AbstractPhysicalObject(World world, AbstractPhysicalObject.AbstractObjectType type, PhysicalObject realizedObject, WorldCoordinate pos, EntityID ID)
+public class AbstractPhysicalObject(World world, AbstractPhysicalObject.AbstractObjectType type, PhysicalObject realizedObject, WorldCoordinate pos, int ID)
 {
     public AbstractObjectType type = type;
     public PhysicalObject realizedObject = realizedObject;
     public WorldCoordinate pos = pos;
-    public EntityID ID = ID;
+    public int ID = ID;
 
     public class AbstractObjectType(string value, bool register = false) : ExtEnum<AbstractObjectType>(value, register)
     {
@@ -130,7 +115,7 @@ public class AbstractPhysicalObject(World world, AbstractPhysicalObject.Abstract
     }
 }
 
-public class AbstractCreature(World world, CreatureTemplate creatureTemplate, Creature realizedCreature, WorldCoordinate pos, EntityID ID)
+public class AbstractCreature(World world, CreatureTemplate creatureTemplate, Creature realizedCreature, WorldCoordinate pos, int ID)
     : AbstractPhysicalObject(world, AbstractObjectType.Creature, realizedCreature, pos, ID)
 {
     public CreatureTemplate creatureTemplate = creatureTemplate;
@@ -142,7 +127,7 @@ public class CreatureTemplate
 
     public class Type(string value, bool register = false) : ExtEnum<Type>(value, register)
     {
-        public static readonly Type Slugcat = new("Slugcat", true), GreenLizard = new("GreenLizard", true), RedLizard = new("RedLizard", true);
+        public static readonly Type Slugcat = new("Slugcat", true), GreenLizard = new("GreenLizard", true);
     }
 }
 
@@ -162,7 +147,7 @@ public class PhysicalObject : UpdatableAndDeletable
 
     public BodyChunk firstChunk => bodyChunks[0];
 
-    /// <summary>Holds two chunks at a distance; there is no physics here to do it.</summary>
+    // There is no physics here to hold the chunks apart.
     public class BodyChunkConnection(BodyChunk chunk1, BodyChunk chunk2, float distance, BodyChunkConnection.Type type, float elasticity, float weightSymmetry)
     {
         public enum Type
@@ -192,7 +177,6 @@ public class ArenaGameSession(RainWorldGame game)
 {
     public RainWorldGame game = game;
 
-    /// <summary>Places a player at each suggested den.</summary>
     public void SpawnPlayers(Room room, List<int> suggestedDens)
     {
         foreach (int den in suggestedDens)
@@ -220,7 +204,7 @@ public class RoomCamera
 {
     public RoomPalette currentPalette;
 
-    /// <summary>One drawable's sprites, built and painted once as the camera takes it on, then drawn each frame.</summary>
+    /// <summary>A drawable's sprites: built and painted as the camera takes it on, then drawn each frame.</summary>
     public class SpriteLeaser
     {
         public IDrawable drawableObject;

@@ -1,5 +1,5 @@
-// Stand-in for MonoMod: the HookEndpointManager that the On and IL events call, and the IL cursor. In the net10.0
-// build Harmony does the work: a prefix runs a method's chain of On hooks, a transpiler its IL manipulators.
+// Stand-in for MonoMod's HookEndpointManager and IL cursor. In the net10.0 build Harmony does the work: a prefix
+// runs a method's chain of On hooks, a transpiler its IL manipulators.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -45,7 +45,6 @@ namespace MonoMod.RuntimeDetour.HookGen
 #endif
         }
 
-        /// <summary>A typed orig delegate that runs hook index of the chain.</summary>
         static Delegate Orig(Type type, MethodBase method, int index)
         {
             MethodInfo invoke = type.GetMethod("Invoke");
@@ -55,7 +54,7 @@ namespace MonoMod.RuntimeDetour.HookGen
             return Expression.Lambda(type, invoke.ReturnType == typeof(void) ? call : Expression.Convert(call, invoke.ReturnType), ps).Compile();
         }
 
-        /// <summary>Runs hook index on args (the instance first), or below the first hook the method's own body.</summary>
+        // Runs hook index on args (the instance first); index -1 is the method's own body.
         static object Run(MethodBase method, int index, object[] args)
         {
             try
@@ -82,7 +81,7 @@ namespace MonoMod.RuntimeDetour.HookGen
 
         static bool PrefixWithResult(MethodBase __originalMethod, object __instance, object[] __args, ref object __result) => Hook(__originalMethod, __instance, __args, ref __result);
 
-        // Harmony unboxes __result even when the body runs, so the pass-through leaves it be.
+        // Harmony unboxes __result even when the body runs: the pass-through leaves it be.
         static bool Hook(MethodBase method, object self, object[] args, ref object result)
         {
             if (passThrough == method)
@@ -112,7 +111,7 @@ namespace MonoMod.Cil
         After
     }
 
-    /// <summary>A System.Reflection.Emit.Label, which netstandard2.0 lacks.</summary>
+    // Holds a System.Reflection.Emit.Label, which netstandard2.0 lacks.
     public class ILLabel(object label)
     {
         public object label = label;
@@ -166,7 +165,7 @@ namespace MonoMod.Cil
 
         public void GotoNext(MoveType moveType, params Func<Instruction, bool>[] predicates)
         {
-            if (!TryGotoNext(moveType, predicates)) throw new KeyNotFoundException("ILCursor.GotoNext found no match");
+            if (!TryGotoNext(moveType, predicates)) throw new KeyNotFoundException();
         }
 
         bool Goto(MoveType moveType, Func<Instruction, bool>[] predicates, int start, int step)
@@ -203,7 +202,7 @@ namespace MonoMod.Cil
         }
     }
 
-    /// <summary>Short and long forms match alike.</summary>
+    // Short and long forms match alike.
     public static class ILPatternMatchingExt
     {
         public static bool MatchLdarg(this Instruction instr, int value) => value < 4 && instr.OpCode.Code == Code.Ldarg_0 + value

@@ -1,5 +1,5 @@
-// Stand-in for the game's oracles (iterators): the oracle, its behaviours, its graphics with the sprite layout and
-// the code shapes that the mod's IL patches look for, its light, and Pebbles' conversations with the dialog box.
+// Stand-in for the game's oracles: behaviours, light, Pebbles' conversations and the graphics, holding the code
+// shapes that the mod's IL patches look for.
 using System.Collections.Generic;
 using HUD;
 using MoreSlugcats;
@@ -64,7 +64,7 @@ public class SSOracleBehavior(Oracle oracle) : OracleBehavior(oracle)
     /// <summary>How far the oracle is at work; its graphics light the halo and light source by it.</summary>
     public float working = 1f;
 
-    // Named by a using line of the mod; nothing in it is used.
+    // Named by a using line of the mod.
     public static class Conversation
     {
     }
@@ -148,7 +148,6 @@ namespace HUD
 {
     public class DialogBox
     {
-        /// <summary>Every message shown, in order.</summary>
         public List<string> messages = new List<string>();
 
         public void NewMessage(string text, int extraLinger) => messages.Add(text);
@@ -217,7 +216,7 @@ public class OracleGraphics : GraphicsModule, IDrawable
 
     public void DrawSprites(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, float timeStacker, Vector2 camPos)
     {
-        sLeaser.sprites[HeadSprite].x = oracle.firstChunk.pos.x - camPos.x;
+        sLeaser.sprites[haloSprite].alpha = 1f;
         if (IsPebbles || IsPastMoon || IsSaintPebbles)
         {
             sLeaser.sprites[haloSprite].alpha = (oracle.oracleBehavior as SSOracleBehavior).working;

@@ -1,4 +1,4 @@
-// Stand-in for Remix, the game's options menu: configurables, the options interface and its registry, and the menu elements a tab holds.
+// Stand-in for Remix, the game's options menu: configurables, options interfaces and their registry, menu elements.
 using System.Collections.Generic;
 using Menu.Remix.MixedUI;
 using UnityEngine;
@@ -35,7 +35,7 @@ namespace Menu.Remix
         static readonly Dictionary<string, OptionInterface> registered = new Dictionary<string, OptionInterface>();
 
         public static void SetRegisteredOI(string modID, OptionInterface oi) => registered[modID] = oi;
-        public static OptionInterface GetRegisteredOI(string modID) => registered.TryGetValue(modID, out OptionInterface oi) ? oi : null;
+        public static OptionInterface GetRegisteredOI(string modID) => registered[modID];
     }
 }
 
@@ -51,7 +51,6 @@ namespace Menu.Remix.MixedUI
     public class UIelement
     {
         public Vector2 pos;
-        /// <summary>Shown while the mouse hovers the element.</summary>
         public string description = "";
     }
 
@@ -65,7 +64,6 @@ namespace Menu.Remix.MixedUI
             this.pos = pos;
         }
 
-        /// <summary>Ticking the box writes its configurable.</summary>
         public string value { get => cfgEntry.Value ? "true" : "false"; set => cfgEntry.Value = value == "true"; }
     }
 

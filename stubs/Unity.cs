@@ -14,8 +14,6 @@ namespace UnityEngine
     public struct Vector2(float x, float y)
     {
         public float x = x, y = y;
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:0.0}, {1:0.0})", x, y);
     }
 
     public static class Mathf

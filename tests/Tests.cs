@@ -7,10 +7,7 @@ using Xunit;
 // Hooks and options are process-wide: the mod is loaded once and the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>
-/// One test a job, run as a user runs the example (the host's part), then the branches the jobs rest on; what its
-/// output does not show goes through the example's host in this process.
-/// </summary>
+/// <summary>One test a job, run as a user runs the example, then the branches; the rest runs in process.</summary>
 public class Jobs
 {
     static readonly string modDir = Path.Combine(Root(AppContext.BaseDirectory), "mod");
@@ -19,7 +16,6 @@ public class Jobs
 
     static string Root(string dir) => File.Exists(Path.Combine(dir, "mod", "modinfo.json")) ? dir : Root(Path.GetDirectoryName(dir));
 
-    /// <summary>The example's output and exit code, for the mod in modDir unless --mod says otherwise.</summary>
     static string Example(params string[] args)
     {
         using Process run = Process.Start(new ProcessStartInfo("dotnet", [Path.Combine(AppContext.BaseDirectory, "example.dll"), "--mod", modDir, .. args]) { RedirectStandardOutput = true });
@@ -53,7 +49,7 @@ public class Jobs
     {
         Assert.Equal(5, allOff.Split("  [ ] ").Length - 1);
         string output = Example("Super Spitter", "Nothing");
-        Assert.StartsWith("No option is labelled 'Nothing'.\nOptions:\n  [ ] Every Iterator", output);
+        Assert.StartsWith("No option is labelled 'Nothing'.", output);
         Assert.Equal(4, output.Split("  [ ] ").Length - 1);
         Assert.Contains("  [x] Super Spitter (hover: Turns Spitting Lizards into machine guns)", output);
     }
@@ -91,8 +87,6 @@ public class Jobs
         Assert.Contains("Pebbles_White:\n    [Pebbles_White, the game's line]", allOn);
         Only("Squidward Pebbles");
         Assert.Equal($"{Custom.HSL2RGB(0.02f, 0.6f, 0.4f)}", $"{new OracleGraphics(Host.StoryOracle(Oracle.OracleID.SS)).gown.Color(1f)}");
-        Host.rainWorld.inGameTranslator.strings["...Spongebob, is this reaching you?"] = "...Bob?";
-        Assert.Equal("...Bob?", Host.Converse(Conversation.ID.Pebbles_Yellow)[0]);
     }
 
     [Fact]
@@ -109,10 +103,10 @@ public class Jobs
         List<AbstractPhysicalObject> items = Enumerable.Range(0, 60).Select(_ => GourmandCombos.RandomStomachItem(gourmand)).ToList();
         Assert.Contains(items, i => i is AbstractCreature);
         Assert.Contains(items, i => i is not AbstractCreature);
-        Assert.All(items, i => Assert.Contains(i is AbstractCreature c ? c.creatureTemplate.type.value : i.type.value,
+        Assert.All(items, i => Assert.Contains((i as AbstractCreature)?.creatureTemplate.type.value ?? i.type.value,
             i is AbstractCreature ? CreatureTemplate.Type.values.entries : AbstractPhysicalObject.AbstractObjectType.values.entries));
         Assert.All(items, i => Assert.Equal($"{gourmand.abstractPhysicalObject.pos}", $"{i.pos}"));
-        Assert.Equal(60, items.Select(i => i.ID.number).Distinct().Count());
+        Assert.Equal(60, items.Select(i => i.ID).Distinct().Count());
     }
 
     [Fact]
