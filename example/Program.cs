@@ -82,14 +82,15 @@ public static class Host
             Console.WriteLine("The mod failed to load: " + e.Message);
             return 1;
         }
+        var screen = Options(oi);
         foreach (string name in tick)
         {
-            OpCheckBox box = Options(oi).FirstOrDefault(o => o.label.text.Equals(name, StringComparison.OrdinalIgnoreCase)).box;
+            OpCheckBox box = screen.FirstOrDefault(o => o.label.text.Equals(name, StringComparison.OrdinalIgnoreCase)).box;
             if (box == null) Console.WriteLine($"No option is labelled '{name}'.");
             else box.value = "true";
         }
         Console.WriteLine("Options:");
-        Options(oi).ForEach(o => Console.WriteLine($"  [{(o.box.value == "true" ? "x" : " ")}] {o.label.text} (hover: {o.box.description})"));
+        screen.ForEach(o => Console.WriteLine($"  [{(o.box.value == "true" ? "x" : " ")}] {o.label.text} (hover: {o.box.description})"));
 
         Console.WriteLine($"Every Iterator, arena {roomName}:");
         Room arena = Arena(roomName);

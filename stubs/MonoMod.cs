@@ -28,15 +28,18 @@ namespace MonoMod.RuntimeDetour.HookGen
         // Set as a chain reaches the method's own body, so that the prefix lets that call through.
         [ThreadStatic] static MethodBase passThrough;
 
-        public static void Add(MethodBase method, Delegate hookDelegate) => Change(method, h => h.on.Add(hookDelegate));
+        public static void Add(MethodBase method, Delegate hookDelegate) => Change(method, h =>
+        {
+            // The last hook added runs first; its orig leads to the hook before, the first one's to the body.
+            h.origs.Add(Orig(hookDelegate.GetType().GetMethod("Invoke").GetParameters()[0].ParameterType, method, h.on.Count - 1));
+            h.on.Add(hookDelegate);
+        });
         public static void Modify(MethodBase method, Delegate callback) => Change(method, h => h.il.Add((ILContext.Manipulator)callback));
 
         static void Change(MethodBase method, Action<Hooks> change)
         {
             if (!hooks.TryGetValue(method, out Hooks h)) hooks[method] = h = new Hooks();
             change(h);
-            // The last hook added runs first; hook i's orig leads to hook i - 1, the first one's to the body.
-            h.origs = h.on.Select((d, i) => Orig(d.GetType().GetMethod("Invoke").GetParameters()[0].ParameterType, method, i - 1)).ToList();
 #if NET
             harmony.Unpatch(method, HarmonyPatchType.All, harmony.Id);
             string prefix = method is MethodInfo m && m.ReturnType != typeof(void) ? nameof(PrefixWithResult) : nameof(Prefix);
