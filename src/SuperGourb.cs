@@ -25,10 +25,11 @@ namespace ModRequestsVol1.Modules {
                 var arr = new System.Collections.Generic.List<string>();
 
                 // Copies every registered name, including entries added by other mods, so those
-                // can be drawn too.
+                // can be drawn too; creatures come from the other branch.
                 for (int i = 0; i < AbstractPhysicalObject.AbstractObjectType.values.Count; i++) {
                     arr.Add(AbstractPhysicalObject.AbstractObjectType.values.entries[i]);
                 }
+                arr.Remove(AbstractPhysicalObject.AbstractObjectType.Creature.value);
 
                 // The integer overload of Random.Range excludes the upper bound, so the index
                 // stays within 0..Count-1.

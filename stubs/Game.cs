@@ -257,7 +257,6 @@ public class Lizard : Creature
             AI.redSpitAI.delay--;
             return false;
         }
-        // Each shot starts the wait for the next one.
         AI.redSpitAI.delay = 10;
         return true;
     }

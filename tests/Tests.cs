@@ -104,7 +104,7 @@ public class Jobs
         Assert.Contains(items, i => i is AbstractCreature);
         Assert.Contains(items, i => i is not AbstractCreature);
         Assert.All(items, i => Assert.Contains((i as AbstractCreature)?.creatureTemplate.type.value ?? i.type.value,
-            i is AbstractCreature ? CreatureTemplate.Type.values.entries : AbstractPhysicalObject.AbstractObjectType.values.entries));
+            i is AbstractCreature ? CreatureTemplate.Type.values.entries : AbstractPhysicalObject.AbstractObjectType.values.entries.Except(["Creature"])));
         Assert.All(items, i => Assert.Equal($"{gourmand.abstractPhysicalObject.pos}", $"{i.pos}"));
         Assert.Equal(60, items.Select(i => i.ID).Distinct().Count());
     }
