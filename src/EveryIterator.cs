@@ -133,7 +133,7 @@ namespace ModRequestsVol1.Modules
             {
                 orig(self, sLeaser, rCam);
 
-                if (isEnabled() && (Oracle.OracleID)self.oracle.ID == Enums.OracleID.NSH)
+                if (isEnabled() && self.oracle.ID == Enums.OracleID.NSH)
                 {
                     for (int i = 0; i < 2; i++)
                     {
@@ -143,7 +143,7 @@ namespace ModRequestsVol1.Modules
                     }
                 }
 
-                if (isEnabled() && (Oracle.OracleID)self.oracle.ID == Enums.OracleID.SRS)
+                if (isEnabled() && self.oracle.ID == Enums.OracleID.SRS)
                 {
                     for (int i = 0; i < 2; i++)
                     {
@@ -156,11 +156,11 @@ namespace ModRequestsVol1.Modules
             // Other oracles fall through to orig.
             On.OracleGraphics.Gown.Color += (orig, self, f) =>
             {
-                if (isEnabled() && (Oracle.OracleID)self.owner.oracle.ID == Enums.OracleID.NSH)
+                if (isEnabled() && self.owner.oracle.ID == Enums.OracleID.NSH)
                 {
                     return Custom.HSL2RGB(Mathf.Lerp(0.75f, 0.85f, f), Mathf.Lerp(0.8f, 1f, f), Mathf.Lerp(0.5f, 0.7f, f));
                 }
-                else if (isEnabled() && (Oracle.OracleID)self.owner.oracle.ID == Enums.OracleID.SRS)
+                else if (isEnabled() && self.owner.oracle.ID == Enums.OracleID.SRS)
                 {
                     return Custom.HSL2RGB(Mathf.Lerp(0.8f, 0.85f, f), Mathf.Lerp(0.43f, 0.62f, f), Mathf.Lerp(0.718f, 0.9f, f));
                 }
@@ -176,11 +176,11 @@ namespace ModRequestsVol1.Modules
                 if (!isEnabled()) return;
 
                 Color main;
-                if ((Oracle.OracleID)self.oracle.ID == Enums.OracleID.NSH)
+                if (self.oracle.ID == Enums.OracleID.NSH)
                 {
                     main = new Color(0.435f, 0.969f, 0.224f);
                 }
-                else if ((Oracle.OracleID)self.oracle.ID == Enums.OracleID.SRS)
+                else if (self.oracle.ID == Enums.OracleID.SRS)
                 {
                     main = new Color(0.980f, 1f, 0.584f);
                 }
