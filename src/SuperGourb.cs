@@ -17,11 +17,11 @@ namespace ModRequestsVol1.Modules {
             if (!isEnabled()) return orig.Invoke(caller);
 
             // Even odds between the two branches.
-            bool is_creature = UnityEngine.Random.value < 0.5f;
+            bool is_object = UnityEngine.Random.value < 0.5f;
 
             AbstractPhysicalObject ret = null;
 
-            if (is_creature) {
+            if (is_object) {
                 var arr = new System.Collections.Generic.List<string>();
 
                 // Copies every registered name, including entries added by other mods, so those
