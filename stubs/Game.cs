@@ -1,4 +1,4 @@
-// Stand-in for the game's own assembly (with More Slugcats) but its oracles: only what the mod and its jobs touch.
+// Stand-in for the game's own assembly (with More Slugcats) but its oracles: only what the mod, example and tests touch.
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using UnityEngine;

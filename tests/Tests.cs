@@ -7,8 +7,8 @@ using Xunit;
 // Hooks and options are process-wide: the mod is loaded once and the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>One test a job, run as a user runs the example, then the branches; the rest runs in process.</summary>
-public class Jobs
+/// <summary>The load, the options and each module, run as a user runs the example, then their branches; the rest in process.</summary>
+public class ModTests
 {
     static readonly string modDir = Path.Combine(Root(AppContext.BaseDirectory), "mod");
     static readonly OptionInterface options = Host.Load(modDir);
